@@ -125,8 +125,19 @@ namespace APLASPOSE
 		public void ClearCondFormats(string worksheetHandle) => throw Pending();
 		public void ClearShapes(string worksheetHandle) => throw NoShapes();
 		public void CloseAspose() => handles.Clear();
-		public void CloseWorkbook(string handle) => handles.RemoveAll(x => BookOf(x.Item) == Book(handle));
-		public void CloseWorksheet(string handle) => handles.RemoveAll(x => x.Item == Sheet(handle) || RangeOf(x.Item)?.Worksheet == Sheet(handle));
+
+		public void CloseWorkbook(string handle)
+		{
+			var book = Book(handle);
+			handles.RemoveAll(x => BookOf(x.Item) == book);
+		}
+
+		public void CloseWorksheet(string handle)
+		{
+			var sheet = Sheet(handle);
+			handles.RemoveAll(x => x.Item == sheet || RangeOf(x.Item)?.Worksheet == sheet);
+		}
+
 		public void ColDelete(string worksheetHandle, int startIndex, int totalCols) => throw Pending();
 		public void CopyRange(string worksheetHandle, int[] range) => throw Pending();
 		public string CopySheet(string worksheetHandle, string sourceBook, string sourceSheet, string workbookHandle, string newSheetName, int position) => HandleOf((worksheetHandle != "" ? Sheet(worksheetHandle) : Book(sourceBook).Worksheet(sourceSheet)).CopyTo(Book(workbookHandle), newSheetName, Position(position, Book(workbookHandle))));

@@ -15,10 +15,11 @@ public class BookTests
 		xls.SetReadonly(book, true);
 		xls.SaveWorkbook(book, path);
 		var loaded = xls.LoadWorkbook(path, false, "", false);
+		var sheet = xls.LoadWorksheetNum(book, 0, false);
 		xls.CloseWorkbook(book);
 		Assert.True(xls.GetReadonly(loaded));
 		Assert.Equal(new[] { path }, xls.GetFileNames());
-		Assert.Equal(new[] { 0, 1 }, xls.HandleTypes(new[] { book, loaded }));
+		Assert.Equal(new[] { 0, 1, 0 }, xls.HandleTypes(new[] { book, loaded, sheet }));
 		Assert.Equal("", xls.ActiveWorkbook());
 	}
 
