@@ -78,9 +78,10 @@ namespace APLASPOSE
 		void Put<T>(string handle, int[] range, T[,] data, Action<IXLCell, T> set)
 		{
 			var f = FixRange(range, handle);
+			var sheet = Sheet(handle);
 			for (int i = 0; i < data.GetLength(0); i++)
 				for (int j = 0; j < data.GetLength(1); j++)
-					set(Sheet(handle).Cell(f[0] + i + 1, f[1] + j + 1), data[i, j]);
+					set(sheet.Cell(f[0] + i + 1, f[1] + j + 1), data[i, j]);
 		}
 
 		string[,] References(Func<object, bool> kind, params Func<object, string>[] columns)
@@ -89,7 +90,12 @@ namespace APLASPOSE
 			return Mat(rows.Length, columns.Length + 1, (i, j) => j == 0 ? rows[i] : columns[j - 1](Item(rows[i])));
 		}
 
-		static int[] Last(IEnumerable<IXLCell> cells) => cells.Any() ? new[] { cells.Max(c => c.Address.RowNumber) - 1, cells.Max(c => c.Address.ColumnNumber) - 1 } : new[] { -1, -1 };
+		static int[] Last(IEnumerable<IXLCell> cells)
+		{
+			var a = cells.Select(c => c.Address).ToArray();
+			return a.Any() ? new[] { a.Max(c => c.RowNumber) - 1, a.Max(c => c.ColumnNumber) - 1 } : new[] { -1, -1 };
+		}
+
 		static string Address(int row, int column) => XLHelper.GetColumnLetterFromNumber(column + 1) + (row + 1);
 		static object Value(XLCellValue v) => v.IsBlank ? "" : v.IsNumber ? v.GetNumber() : v.IsBoolean ? v.GetBoolean() : v.IsDateTime ? v.GetDateTime() : v.ToString();
 
