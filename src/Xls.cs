@@ -206,7 +206,7 @@ namespace APLASPOSE
 		public int GetDefaultSheets() => defaultSheets;
 		public int[,] GetFGColor(string worksheetHandle, int[] range) => throw Pending();
 		public string[] GetFileNames() => Ids(x => x is XLWorkbook).Select(GetWorkbookName).ToArray();
-		public string GetFileType(string workbookHandle) => Path.GetExtension(names[Book(workbookHandle)]).TrimStart('.');
+		public string GetFileType(string workbookHandle) => Path.GetExtension(GetWorkbookName(workbookHandle)).TrimStart('.');
 		public string[,] GetFont(string worksheetHandle, int[] range) => throw Pending();
 		public int[,] GetFontSizes(string worksheetHandle, int[] range) => throw Pending();
 		public string[,] GetFormatStyle(string worksheetHandle, int[] range) => throw Pending();
@@ -269,7 +269,7 @@ namespace APLASPOSE
 		public string GetWorksheetName(string worksheetHandle) => Sheet(worksheetHandle).Name;
 		public string[] GetWorksheetNamesOrdered(string workbookHandle) => Sheets(workbookHandle).Select(w => w.Name).ToArray();
 		public int GetZoom(string worksheetHandle) => throw Pending();
-		public int[] HandleTypes(string[] handles) => handles.Select(h => Live(h) == "" ? 0 : Item(h) is XLWorkbook ? 1 : Item(h) is IXLWorksheet ? 2 : 3).ToArray();
+		public int[] HandleTypes(string[] handles) => handles.Select(h => this.handles.FirstOrDefault(x => x.Id == h).Item switch { null => 0, XLWorkbook => 1, IXLWorksheet => 2, _ => 3 }).ToArray();
 		public void Hyperlink(string worksheetHandle, int[] range, string dest, string tooltip, string caption) => throw Pending();
 		public int HyperlinkCount(string worksheetHandle) => throw Pending();
 		public int[] INDtoRGB(string worksheetHandle, int index) => throw Pending();
