@@ -193,8 +193,8 @@ namespace APLASPOSE
 		}
 
 		public void FormulaX(string worksheetHandle, int[] range, string formula) => Rg(worksheetHandle, range).FormulaA1 = formula;
-		public void Freeze(string worksheetHandle, int[] range) => throw Pending();
-		public int[] Frozen(string worksheetHandle) => throw Pending();
+		public void Freeze(string worksheetHandle, int[] range) => Sheet(worksheetHandle).SheetView.Freeze(range[0], range[1]);
+		public int[] Frozen(string worksheetHandle) => new[] { Sheet(worksheetHandle).SheetView.SplitRow, Sheet(worksheetHandle).SheetView.SplitColumn };
 		public string[] GetAllFontNames() => throw Pending();
 		public string[] GetAllRanges() => Ids(x => RangeOf(x) != null);
 		public string GetAutoFilter(string worksheetHandle) => throw Pending();
@@ -211,7 +211,7 @@ namespace APLASPOSE
 		public int[,] GetFontSizes(string worksheetHandle, int[] range) => throw Pending();
 		public string[,] GetFormatStyle(string worksheetHandle, int[] range) => throw Pending();
 		public string[,] GetFormula(string worksheetHandle, int[] range) => Map(worksheetHandle, range, c => c.HasFormula ? "=" + c.FormulaA1 : "");
-		public bool GetGridLines(string worksheetHandle) => throw Pending();
+		public bool GetGridLines(string worksheetHandle) => Sheet(worksheetHandle).ShowGridLines;
 		public int[,] GetHAlign(string worksheetHandle, int[] range) => throw Pending();
 		public int[,] GetIndent(string worksheetHandle, int[] range) => throw Pending();
 		public string[] GetKnownColors() => throw Pending();
@@ -257,8 +257,8 @@ namespace APLASPOSE
 		public bool[,] GetTextStyle(string worksheetHandle, int[] range, string textStyle) => throw Pending();
 		public int[] GetUsedSize(string worksheetHandle, int[] range) => FixRange(range, worksheetHandle).Skip(2).ToArray();
 		public int[,] GetVAlign(string worksheetHandle, int[] range) => throw Pending();
-		public int GetView(string worksheetHandle) => throw Pending();
-		public string GetVisible(string worksheetHandle) => throw Pending();
+		public int GetView(string worksheetHandle) => (int)Sheet(worksheetHandle).SheetView.View;
+		public string GetVisible(string worksheetHandle) => Sheet(worksheetHandle).Visibility.ToString().ToLowerInvariant();
 		public string GetWorkbookFont(string workbookHandle) => throw Pending();
 		public string[] GetWorkbookHandles() => Ids(x => x is XLWorkbook);
 		public int GetWorkbookIndex(string workbookHandle) => Array.IndexOf(GetWorkbookHandles(), workbookHandle);
@@ -268,7 +268,7 @@ namespace APLASPOSE
 		public int GetWorksheetIndex(string worksheetHandle) => Sheet(worksheetHandle).Position - 1;
 		public string GetWorksheetName(string worksheetHandle) => Sheet(worksheetHandle).Name;
 		public string[] GetWorksheetNamesOrdered(string workbookHandle) => Sheets(workbookHandle).Select(w => w.Name).ToArray();
-		public int GetZoom(string worksheetHandle) => throw Pending();
+		public int GetZoom(string worksheetHandle) => Sheet(worksheetHandle).SheetView.ZoomScale;
 		public int[] HandleTypes(string[] handles) => handles.Select(h => this.handles.FirstOrDefault(x => x.Id == h).Item switch { null => 0, XLWorkbook => 1, IXLWorksheet => 2, _ => 3 }).ToArray();
 		public void Hyperlink(string worksheetHandle, int[] range, string dest, string tooltip, string caption) => throw Pending();
 		public int HyperlinkCount(string worksheetHandle) => throw Pending();
@@ -318,9 +318,9 @@ namespace APLASPOSE
 		public void SetFontSize(string worksheetHandle, int[] range, int fontSize) => throw Pending();
 		public void SetFormatStyle(string worksheetHandle, int[] range, string styleString) => throw Pending();
 		public void SetFormulas(string worksheetHandle, int[] range, string[,] formulas, int formulaType) => Put(worksheetHandle, range, formulas, (c, f) => _ = formulaType == 0 ? c.SetFormulaA1(f) : c.SetFormulaR1C1(f));
-		public void SetGridLines(string worksheetHandle, bool gridLines) => throw Pending();
+		public void SetGridLines(string worksheetHandle, bool gridLines) => Sheet(worksheetHandle).ShowGridLines = gridLines;
 		public void SetHAlign(string worksheetHandle, int[] range, int type) => throw Pending();
-		public void SetHeaderVisibility(string worksheetHandle, bool isOn) => throw Pending();
+		public void SetHeaderVisibility(string worksheetHandle, bool isOn) => Sheet(worksheetHandle).ShowRowColHeaders = isOn;
 		public void SetIndent(string worksheetHandle, int[] range, int indent) => throw Pending();
 		public void SetNote(string worksheetHandle, int[] range, string note) => throw Pending();
 		public void SetOuterBorder(string worksheetHandle, int[] range, int sideType, int lineType, int paletteIndex) => throw Pending();
@@ -343,17 +343,17 @@ namespace APLASPOSE
 		public void SetTextStyle(string worksheetHandle, int[] range, string textStyle, bool isOn) => throw Pending();
 		public void SetValidation(string worksheetHandle, int index, int[] range, int vType, int oType, string formula1, string formula2, bool blanks, bool dropdown, bool showInput, string inputTitle, string inputMessage, bool showError, int alert, string errorTitle, string errorMessage) => throw Pending();
 		public void SetVAlign(string worksheetHandle, int[] range, int type) => throw Pending();
-		public void SetView(string worksheetHandle, int type) => throw Pending();
-		public void SetVisible(string worksheetHandle, string type) => throw Pending();
+		public void SetView(string worksheetHandle, int type) => Sheet(worksheetHandle).SheetView.View = (XLSheetViewOptions)type;
+		public void SetVisible(string worksheetHandle, string type) => Sheet(worksheetHandle).Visibility = (XLWorksheetVisibility)Enum.Parse(typeof(XLWorksheetVisibility), type, true);
 		public void SetWorkbookFont(string workbookHandle, string fontName) => throw Pending();
 		public void SetWorkbookFontSize(string workbookHandle, int fontSize) => throw Pending();
 		public void SetWorkbookName(string workbookHandle, string name) => names[Book(workbookHandle)] = name;
 		public void SetWorksheetName(string worksheetHandle, string name) => Sheet(worksheetHandle).Name = name;
-		public void SetZoom(string worksheetHandle, int zoom) => throw Pending();
+		public void SetZoom(string worksheetHandle, int zoom) => Sheet(worksheetHandle).SheetView.ZoomScale = zoom;
 		public void ShapeFit(string worksheetHandle, int index) => throw NoShapes();
 		public void Sort(string worksheetHandle, int[] rg, int[] keys, bool[] orders, int headers) => throw Pending();
 		public void Table(string worksheetHandle, int[] range, string name, bool headers, string styleName, bool filter) => throw Pending();
-		public void UnFreeze(string worksheetHandle) => throw Pending();
+		public void UnFreeze(string worksheetHandle) => Freeze(worksheetHandle, new[] { 0, 0 });
 		public void UnMerge(string worksheetHandle, int[] range) => throw Pending();
 		public bool ValidCells(string worksheetHandle, string arg) => XLHelper.IsValidA1Address(arg) || XLHelper.IsValidRangeAddress(arg);
 		public int WorkbookCount() => GetWorkbookHandles().Length;

@@ -65,4 +65,16 @@ public class BookTests
 		Assert.Equal(new[] { 2, 0, 3, 4 }, xls.FixRange(new[] { 2, 0, 0 }, sheet));
 		Assert.Equal("B2:D3", xls.CharRangeFromInts(new[] { 1, 1, 2, 3 }));
 	}
+
+	[Fact]
+	public void SheetViewSettings()
+	{
+		var sheet = xls.LoadWorksheetNum(xls.CreateWorkbook(false), 0, false);
+		xls.Freeze(sheet, new[] { 2, 1 });
+		xls.SetZoom(sheet, 150);
+		xls.SetVisible(sheet, "VeryHidden");
+		Assert.Equal(new[] { 2, 1 }, xls.Frozen(sheet));
+		Assert.Equal(150, xls.GetZoom(sheet));
+		Assert.Equal("veryhidden", xls.GetVisible(sheet));
+	}
 }
